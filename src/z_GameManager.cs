@@ -310,7 +310,8 @@ public class z_GameManager : MonoBehaviour
     }
     public void GotoMenu()
     {
-        
+        // The main menu is what the scene shows when it loads.
+        Restart();
     }
     public void CastleDie(z_Castle castle)
     {
