@@ -11,10 +11,10 @@ public class MessageBox : MonoBehaviour {
     }
 
     public void btnOk () {
-       
+        gameObject.SetActive(false);
     }
 
     public void btnBack () {
-        
+        gameObject.SetActive(false);
     }
 }
