@@ -85,7 +85,12 @@ public static class Program
                 target.GetComponent<Slider>().value = float.Parse(w[2], CultureInfo.InvariantCulture);
                 break;
             case "set":
-                Component component = target.GetComponents<Component>().First(c => c.GetType().Name == w[2]);
+                Component component = target.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == w[2]);
+                if (!component)
+                {
+                    Console.WriteLine($"no {w[2]} on {w[1]}");
+                    return;
+                }
                 FieldInfo field = component.GetType().GetField(w[3]);
                 field.SetValue(component, Convert.ChangeType(w[4], field.FieldType, CultureInfo.InvariantCulture));
                 break;
@@ -133,13 +138,13 @@ public static class Program
         }
         else if (Reaches(target))
         {
-            foreach (IPointerDownHandler handler in down ? target.GetComponents<IPointerDownHandler>() : new IPointerDownHandler[0])
+            if (down)
             {
-                handler.OnPointerDown(new PointerEventData());
+                Array.ForEach(target.GetComponents<IPointerDownHandler>(), h => h.OnPointerDown(new PointerEventData()));
             }
-            foreach (IPointerUpHandler handler in down ? new IPointerUpHandler[0] : target.GetComponents<IPointerUpHandler>())
+            else
             {
-                handler.OnPointerUp(new PointerEventData());
+                Array.ForEach(target.GetComponents<IPointerUpHandler>(), h => h.OnPointerUp(new PointerEventData()));
             }
             target.SendMessage(down ? "OnMouseDown" : "OnMouseUp");
         }
@@ -174,7 +179,7 @@ public static class Program
                 $"arrows {castle.arrowButtons[0].interactable}/{castle.arrowButtons[1].interactable} shown {castle.arrowButtons[0].gameObject.activeInHierarchy}, " +
                 $"charging {castle.charging}, bar {castle.chargeBar.value:F2} shown {castle.chargeBar.gameObject.activeSelf} level {Get(castle, "chargeLevel")}, " +
                 $"cooldown {Get(castle, "cooldown")} fill {castle.cooldownFill.fillAmount:F2}, charge button under {castle.cooldownButton.transform.parent.gameObject.name} " +
-                $"at {(Vector2)castle.cooldownButton.transform.position} shown {castle.cooldownButton.gameObject.activeInHierarchy} clickable {castle.cooldownButton.GetComponent<Graphic>().raycastTarget}");
+                $"at {(Vector2)castle.cooldownButton.transform.position} shown {castle.cooldownButton.gameObject.activeInHierarchy} takes clicks {castle.cooldownButton.GetComponent<Graphic>().raycastTarget}, interactable {castle.cooldownButton.interactable}");
         }
         foreach (z_Unit unit in PlayerLoop.Live<z_Unit>())
         {
