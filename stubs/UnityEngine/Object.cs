@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -21,7 +20,12 @@ namespace UnityEngine
         public static void Destroy(Object o, float t = 0) => PlayerLoop.destroys.Add((o, Time.time + t));
         public static void DestroyImmediate(Object o) => PlayerLoop.DestroyNow(o);
 
-        public static T Instantiate<T>(T original) where T : Object
+        public static T Instantiate<T>(T original) where T : Object => Copy(original, null, default);
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Copy(original, position, rotation);
+
+        // Copies the original's whole GameObject, places it, and wakes it before it returns.
+        static T Copy<T>(T original, Vector3? position, Quaternion rotation) where T : Object
         {
             GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
             var map = new Dictionary<object, object>();
@@ -29,18 +33,14 @@ namespace UnityEngine
             foreach (object o in map.Values)
                 PlayerLoop.Remap(o, map);
             copy.transform.parent = null;
+            if (position != null)
+            {
+                copy.transform.position = position.Value;
+                copy.transform.rotation = rotation;
+            }
             PlayerLoop.roots.Add(copy);
             PlayerLoop.Enable(copy);
             return (T)map[original];
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T copy = Instantiate(original);
-            Transform t = copy is GameObject g ? g.transform : ((Component)(Object)copy).transform;
-            t.position = position;
-            t.rotation = rotation;
-            return copy;
         }
 
         Object CopyTree(Dictionary<object, object> map)

@@ -223,7 +223,7 @@ namespace UnityEngine
                                 items.SetValue(m, i);
                         f.SetValue(copy, items);
                     }
-                    else if (v is IList list && !(v is Array))
+                    else if (v is IList list)
                     {
                         var items = (IList)Activator.CreateInstance(v.GetType());
                         foreach (object item in list)
