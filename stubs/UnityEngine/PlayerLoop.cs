@@ -252,7 +252,8 @@ namespace UnityEngine
     public static class Time
     {
         public static float timeScale = 1;
-        public static float deltaTime, unscaledDeltaTime, time, unscaledTime;
+        public static float deltaTime, unscaledDeltaTime, unscaledTime;
+        internal static float time;
     }
 
     public enum SystemLanguage { Belarusian, English, Russian, Ukrainian }
