@@ -43,7 +43,7 @@ public class FontImporter : MonoBehaviour
 				ti.uv.y = ts.textureRect.y / ts.texture.height;
 				ti.uv.width = ts.textureRect.width / ts.texture.width;
 				ti.uv.height = ts.textureRect.height / ts.texture.height;
-				ti.vert.x = ts.rect.width / 2f;
+				ti.vert.x = ts.rect.width / 2f / pixelPerUnit;
 				ti.vert.y = pixelYoffset / pixelPerUnit;
 				ti.vert.width = ts.rect.width / pixelPerUnit;
 				// Negative height makes the glyph extend downward from vert.y.

@@ -378,7 +378,7 @@ public class z_GameManager : MonoBehaviour
 
         yield return new WaitForSecondsRealtime(1f);
         
-        if (!muteSound)
+        if (!muteMusic)
             musicMenu.Play();
 
         // The surviving team is shown as the winner.

@@ -37,7 +37,7 @@ public class ToolsTests
         CharacterInfo seven = importer.font.characterInfo[7];
         Assert.Equal(10, importer.font.characterInfo.Length);
         Assert.Equal('7', seven.index);
-        Assert.Equal((0.7f, 30 / 320f, 30 / 16f, -2f, 2), (seven.uv.x, seven.uv.width, seven.vert.width, seven.vert.height, seven.advance));
+        Assert.Equal((0.7f, 15 / 16f, 30 / 320f, 30 / 16f, -2f, 2), (seven.uv.x, seven.vert.x, seven.uv.width, seven.vert.width, seven.vert.height, seven.advance));
         Assert.Contains(Environment.NewLine + "2" + Environment.NewLine, output.ToString());
         Assert.False(importer.import);
 
