@@ -331,8 +331,7 @@ public class z_Castle : MonoBehaviour
         {
             // Scaled time, so cooldowns stop during pause and follow the time-scale slider.
             t += Time.deltaTime / time;
-            float temp = Mathf.Lerp(currentFill, 1, t);
-            cooldownFill.fillAmount = temp;
+            cooldownFill.fillAmount = Mathf.Lerp(currentFill, 1, t);
             yield return null;
         }
 

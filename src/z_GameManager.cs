@@ -246,8 +246,7 @@ public class z_GameManager : MonoBehaviour
         {
             // Unscaled, because Effects sets timeScale to 0 at the same time.
             t += Time.unscaledDeltaTime / time;
-            float temp = Mathf.Lerp(currentVolume, 0, t);
-            music.volume = temp;
+            music.volume = Mathf.Lerp(currentVolume, 0, t);
             yield return null;
         }
         music.volume = 0;
@@ -353,8 +352,7 @@ public class z_GameManager : MonoBehaviour
         while (t < 1)
         {
             t += Time.unscaledDeltaTime / time;
-            float temp = Mathf.Lerp(currentAlpha, targetAlpha, t);
-            blackScreen.color = new Color(0, 0, 0, temp);
+            blackScreen.color = new Color(0, 0, 0, Mathf.Lerp(currentAlpha, targetAlpha, t));
             yield return null;
         }
 
