@@ -6,7 +6,7 @@ using UnityEngine;
 namespace DordeVo {
     /// <summary>
     /// Runs the methods of a component named after its states: ChangeState calls {old}_Exit and
-    /// {new}_Enter, and every frame {State}_Update and the object's OnTriggerStay reach
+    /// {new}_Enter, and every frame's Update and the object's OnTriggerStay reach
     /// {State}_Update and {State}_OnTriggerStay. Methods the component lacks are skipped.
     /// </summary>
     public class StateMachine<T> where T : struct {

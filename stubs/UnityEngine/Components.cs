@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the built-in components and assets that src/ and host/ call,
-// holding their values; colliders, the nav agent and the animator do the little the jobs need.
+// holding their values; colliders, the nav agent and the animator do the little the game needs.
 using System;
 using System.Collections.Generic;
 
